@@ -1,0 +1,65 @@
+using UnityEngine;
+
+namespace TimeManagerEngine
+{
+	[RequireComponent(typeof(tk2dSprite))]
+	public class GameIconView : MonoBehaviour
+	{
+		public tk2dSprite iconSprite;
+		public tk2dSpriteCollectionData iconsAtlas;
+
+		/// <summary>
+		/// Types outside Res_Food to just before Res_Amount hide the renderer; any in-range type
+		/// not listed keeps the old sprite but is made visible.
+		/// </summary>
+		public void SetIcon(ResourceType type)
+		{
+			if (type < ResourceType.Res_Food || type >= ResourceType.Res_Amount)
+			{
+				iconSprite.GetComponent<Renderer>().enabled = false;
+				return;
+			}
+			if (!iconSprite.GetComponent<Renderer>().enabled)
+			{
+				iconSprite.GetComponent<Renderer>().enabled = true;
+			}
+			switch (type)
+			{
+			case ResourceType.Res_Food:
+				iconSprite.SetSprite(iconsAtlas, "resurses_food_1");
+				return;
+			case ResourceType.Res_Wood:
+				iconSprite.SetSprite(iconsAtlas, "resurses_wood_1");
+				return;
+			case ResourceType.Res_Stone:
+				iconSprite.SetSprite(iconsAtlas, "resurses_stone_1");
+				return;
+			case ResourceType.Res_Gem:
+				iconSprite.SetSprite(iconsAtlas, "resurses_coal_1");
+				return;
+
+			case ResourceType.Res_Worker:
+				iconSprite.SetSprite(iconsAtlas, "ico_head_builder");
+				return;
+			case ResourceType.Res_Fireman:
+				iconSprite.SetSprite(iconsAtlas, "ico_head_agent");
+				return;
+			case ResourceType.Res_Wizard:
+				iconSprite.SetSprite(iconsAtlas, "ico_head_engener");
+				return;
+			case ResourceType.Res_Humorist:
+				iconSprite.SetSprite(iconsAtlas, "ico_head_humorist");
+				return;
+			}
+		}
+
+		/// <summary>
+		/// Always turns the renderer back on, since SetIcon(ResourceType) may have hidden it.
+		/// </summary>
+		public void SetIcon(string name)
+		{
+			iconSprite.GetComponent<Renderer>().enabled = true;
+			iconSprite.SetSprite(iconsAtlas, name);
+		}
+	}
+}
