@@ -246,4 +246,81 @@ namespace TimeManagerEngine
 		Res_Humorist = 7,
 		Res_MaxIndex = 8
 	}
+	public enum ActionType
+	{
+		Act_None = 0,
+		Act_Obj_Build,
+		Act_Obj_Upgrade,
+		Act_Obj_Work,
+		Act_Obst_Remove,
+		Acr_Obj_Enable
+	}
+	public enum AudioClipId
+	{
+		music_main_menu = 0,
+		music_01,
+		music_02,
+		music_03,
+		music_04,
+		music_05,
+		sound_btn_click,
+		sound_bonus_ready,
+		sound_clocking,
+		sound_task_completed,
+		sound_produce_food,
+		sound_produce_wood,
+		sound_produce_stone,
+		sound_produce_crystal,
+		sound_resources_picked,
+		sound_farming_resources,
+		sound_worker_mine,
+		sound_worker_cut,
+		sound_worker_build,
+		sound_humorist_start_walk,
+		sound_launch_metro,
+		sound_tunnel_explosion,
+		quest_airballoon_basket_st_3,
+		quest_airballoon_st_3,
+		quest_head_sfinks_st_2,
+		quest_head_sfinks_st_3,
+		quest_lapa_sfinks_st_2,
+		quest_lapa_sfinks_st_3,
+		quest_holding_device_st_3,
+		quest_observatory_st_3,
+		quest_ray_gun_st_3,
+		quest_sfinks_st_3,
+		quest_ship_st_3,
+		quest_tower_st_3
+	}
+	public enum EffectType
+	{
+		kEffect_ItemFly = 0,
+		kEffect_BuildingEnd,
+		kEffect_StoneDestruction,
+		kEffect_WorkSpark,
+		kEffect_WoodDestruction,
+		kEffect_FarmGrow,
+		kEffect_BoostAvailable
+	}
+	/// <summary>
+	/// Values index Player.achievements; AllTrophies is the last, 14.
+	/// </summary>
+	public enum AchievementType
+	{
+		Expert01 = 0,
+		Expert02,
+		Expert03,
+		Expert04,
+		ExpertSE,
+		Worker,
+		Gremlin5,
+		OpenedChest20,
+		AllLevelResource99,
+		RestoreBridge20,
+		TakeResource1000,
+		Ciclop,
+		Builder,
+		Mummy,
+		AllTrophies = 14
+	}
 }

@@ -9,12 +9,12 @@ namespace TimeManagerEngine
 		public tk2dSpriteCollectionData iconsAtlas;
 
 		/// <summary>
-		/// Types outside Res_Food to just before Res_Amount hide the renderer; any in-range type
+		/// Types outside Res_Food to just before Res_MaxIndex hide the renderer; any in-range type
 		/// not listed keeps the old sprite but is made visible.
 		/// </summary>
 		public void SetIcon(ResourceType type)
 		{
-			if (type < ResourceType.Res_Food || type >= ResourceType.Res_Amount)
+			if (type < ResourceType.Res_Food || type >= ResourceType.Res_MaxIndex)
 			{
 				iconSprite.GetComponent<Renderer>().enabled = false;
 				return;

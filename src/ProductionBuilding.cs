@@ -88,6 +88,7 @@ namespace TimeManagerEngine
         protected override void Update()
         {
             base.Update();
+            Main();
             // Polled every frame; the isProductionAnimationPlaying flag set at the start of
             // playAnim keeps this from starting a second coroutine.
             if (ShouldProduce()) StartCoroutine(playAnim());

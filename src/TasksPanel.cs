@@ -69,7 +69,7 @@ namespace TimeManagerEngine
             // many entries as TaskManager.Instance.taskType.
             for (i = 0; i < TaskManager.Instance.taskType.Length; ++i)
 			{
-                if (!isTaskFinished[i] && TaskManager.Instance.taskType[i] != TaskType.None)
+                if (!isTaskFinished[i] && TaskManager.Instance.taskType[i] != TaskType.NONE)
 				{
                     // Remaining count clamped at zero, so over-delivery still reads as done: 5
                     // needed, 7 had gives 0.

@@ -1,0 +1,6 @@
+namespace TimeManagerEngine
+{
+    public class Fireman : Unit
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace TimeManagerEngine
+{
+    public class PlayerProfile : wqGlobalSingletonBehaviour<PlayerProfile>
+    {
+        public PlayerProfileData data = new PlayerProfileData();
+    }
+}

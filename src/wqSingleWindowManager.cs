@@ -1,0 +1,7 @@
+namespace TimeManagerEngine
+{
+    public class wqSingleWindowManager : wqGlobalSingletonBehaviour<wqSingleWindowManager>
+    {
+        public wqWindowManager wndManager = new wqWindowManager();
+    }
+}
