@@ -236,13 +236,16 @@ namespace TimeManagerEngine
             DestroyObject(target);
         }
 
+        /// <summary>
+        /// A removed object stays half a second, for its death effect.
+        /// </summary>
         private void DestroyObject(BaseObject obj)
         {
             if (event_beforeObjectDestroyed != null)
             {
                 event_beforeObjectDestroyed(obj);
             }
-            obj.DeInit(true);
+            obj.DeInit(true, 0.5f);
         }
 
         /// <summary>

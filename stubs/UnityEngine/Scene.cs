@@ -95,7 +95,8 @@ namespace UnityEngine
         static void Message(Behaviour b, string name)
         {
             var m = FindMethod(b.GetType(), name, 0);
-            if (m != null) Call(m, b, null);
+            // Start may be a coroutine, as in Unity.
+            if (m != null && Call(m, b, null) is IEnumerator routine && b is MonoBehaviour mb) mb.StartCoroutine(routine);
         }
 
         // Brings a behaviour's Awake/OnEnable/OnDisable in line with its enabled flag and its object's activity.
