@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using TimeManagerEngine;
 using UnityEngine;
 using Xunit;
@@ -54,5 +55,20 @@ public abstract class LevelTest : IDisposable
     protected static void Click(Component obj)
     {
         obj.GetComponent<tk2dUIItem>().SimulateClick();
+    }
+
+    protected static bool Playing(AudioClipId id)
+    {
+        return UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(s => s.isPlaying && s.clip.name == id.ToString());
+    }
+
+    protected static int Effects(EffectType type)
+    {
+        return Scene.Objects.Count(o => o.name == type + "(Clone)");
+    }
+
+    protected static string SpriteName(Component obj)
+    {
+        return obj.GetComponentInChildren<tk2dSprite>().CurrentSprite.name;
     }
 }
