@@ -88,6 +88,7 @@ public class LevelScene
         description.titleLabel = Add<tk2dTextMesh>("title", description.gameObject);
         description.bodyLabel = Add<tk2dTextMesh>("body", description.gameObject);
         description.panel = Child("panel", description.gameObject, Vector3.zero);
+        description.panel.SetActive(false);
         trophyPanel = Add<GameAchievementPanel>("GameAchievementPanel", root);
         trophyPanel.panel = Child("panel", trophyPanel.gameObject, Vector3.zero);
         trophyPanel.titleLabel = Add<tk2dTextMesh>("title", trophyPanel.panel);

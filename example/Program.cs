@@ -41,7 +41,7 @@ public static class Program
             Run(0.1f);
         }
         Show("Level end");
-        Console.WriteLine("Stars this time: {0}; best kept for level {1}: {2}", Player.I.currStarsAmount, Player.I.CurrentLevel, Player.I.levelStars[Player.I.CurrentLevel]);
+        Console.WriteLine("Stars this time: {0}; best kept for level {1}: {2}", Player.I.currStarsAmount, Player.I.CurrentLevel, Player.I.levelStars[Player.I.CurrentLevel - 1]);
         Scene.Clear();
     }
 

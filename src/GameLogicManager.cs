@@ -28,7 +28,9 @@ namespace TimeManagerEngine
         {
             TimerPanel.I._levelstart = false;
             Player player = Player.I;
-            player.levelStars[player.CurrentLevel] = Mathf.Max(player.levelStars[player.CurrentLevel], player.currStarsAmount);
+            // Levels are numbered from 1; their stars are kept from index 0.
+            int index = player.CurrentLevel - 1;
+            player.levelStars[index] = Mathf.Max(player.levelStars[index], player.currStarsAmount);
             player.Save();
             if (wqGlobalSingletonBehaviour<ProjectSettings>.I.isTrophiesEnabled)
             {

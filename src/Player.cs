@@ -16,7 +16,10 @@ namespace TimeManagerEngine
 
         public int currStarsAmount;
 
-        public int[] levelStars = new int[60];
+        /// <summary>
+        /// The best stars of each level, level 1 at index 0.
+        /// </summary>
+        public int[] levelStars = new int[59];
 
         public int[] achievements = new int[15];
 

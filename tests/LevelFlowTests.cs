@@ -48,15 +48,15 @@ public class LevelFlowTests : LevelTest
             Thresholds(s, 1, 60, 90);
             food = s.MapObject<Obstacle>("Food", ObjectType.Obst_Food02, s.points[1], s.root);
         });
-        Player.I.levelStars[1] = starsBefore;
+        Player.I.levelStars[0] = starsBefore;
         Click(level.wood);
         Click(food);
         RunUntil(() => !TimerPanel.I._levelstart, 15f);
         // Food02 gives 10 food where 5 were asked.
         Assert.Equal(new[] { 1, 10 }, TaskManager.I.taskHaveAmount);
         Assert.Equal(2, Player.I.currStarsAmount);
-        Assert.Equal(starsKept, Player.I.levelStars[1]);
-        Assert.StartsWith("0," + starsKept + ",", PlayerPrefs.GetString("levelStars"));
+        Assert.Equal(starsKept, Player.I.levelStars[0]);
+        Assert.StartsWith(starsKept + ",0,", PlayerPrefs.GetString("levelStars"));
     }
 
     [Fact]

@@ -41,12 +41,15 @@ namespace UnityEngine
             Scene.RefreshTree(this);
         }
 
-        public T AddComponent<T>() where T : Component
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+        // Adds the components the type requires first, and those they require in turn.
+        Component AddComponent(Type type)
         {
-            foreach (RequireComponent r in typeof(T).GetCustomAttributes(typeof(RequireComponent), true))
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (r.requiredComponent != null && GetComponentOfType(r.requiredComponent) == null && !r.requiredComponent.IsAbstract)
-                    Attach((Component)Activator.CreateInstance(r.requiredComponent, true));
-            return (T)Attach((Component)Activator.CreateInstance(typeof(T), true));
+                    AddComponent(r.requiredComponent);
+            return Attach((Component)Activator.CreateInstance(type, true));
         }
 
         internal Component Attach(Component c)
