@@ -28,7 +28,7 @@ namespace TimeManagerEngine
         public void RegisterSceneObjects()
         {
             objectsList.AddRange(FindObjectsOfType<BaseObject>());
-            foreach (BaseObject obj in objectsList.ToList())
+            foreach (BaseObject obj in objectsList)
             {
                 obj.Init(obj.ObjectType);
             }
