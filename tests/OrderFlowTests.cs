@@ -71,6 +71,7 @@ public class OrderFlowTests : LevelTest
             Inspector.Set(panel, "timerLabel", LevelScene.Add<tk2dTextMesh>("timer", panel.gameObject));
             Inspector.Set(panel, "imageFill", LevelScene.Add<UnityEngine.UI.Image>("fill", panel.gameObject));
             s.wood.workPanel = panel;
+            s.house.transform.position = s.points[0].transform.position = new Vector3(33.3f, 21.1f, 0);
         });
         BaseObject destroyed = null;
         GameLogicManager.I.event_beforeObjectDestroyed += o => destroyed = o;
@@ -80,7 +81,7 @@ public class OrderFlowTests : LevelTest
         Assert.Equal(1, Player.I.ResourcesHave.worker);
 
         RunUntil(() => level.wood.IsAllWorkersArrived, 5f);
-        Assert.Equal(new Vector3(200, -20, 0), worker.transform.position);
+        Assert.True(worker.transform.position == new Vector3(200, -20, 0));
         Assert.False(ActionsQueueManager.I.actionsInProgress.Single().gui_checkmark);
         Assert.Equal("Hammer", worker.animator.CurrentStateName);
         Assert.True(worker.axe.activeSelf);
