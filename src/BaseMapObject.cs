@@ -49,6 +49,15 @@ namespace TimeManagerEngine
             }
         }
 
+        /// <summary>
+        /// An object taken off the map takes no more clicks.
+        /// </summary>
+        public override bool DeInit(bool destroy = false, float destroyDelay = 0)
+        {
+            uiItem.OnClick -= OnClick;
+            return base.DeInit(destroy, destroyDelay);
+        }
+
         private void OnClick()
         {
             wqLocalSingletonBehaviour<GameLogicManager>.I.OnObjectClick(this);

@@ -36,6 +36,17 @@ public class OrderFlowTests : LevelTest
     }
 
     [Fact]
+    public void ObjectBeingRemovedTakesNoClicks()
+    {
+        Start();
+        Click(level.wood);
+        RunUntil(() => !ObjectsManager.I.objectsList.Contains(level.wood), 10f);
+        Click(level.wood);
+        Assert.Empty(ActionsQueueManager.I.actionsQueue);
+        Assert.Equal(8, Player.I.ResourcesHave.food);
+    }
+
+    [Fact]
     public void QueueTakesOneOrderPerObjectAndTenAtMost()
     {
         Obstacle[] stones = null;
