@@ -259,6 +259,21 @@ namespace TimeManagerEngine
             BaseObject obj = go.GetComponent<BaseObject>();
             obj.ObjectPathPoint = target.ObjectPathPoint;
             DestroyObject(target);
+            if (target is House)
+            {
+                // The units move into the new house, which counts the free ones in its Init.
+                foreach (Unit unit in (target as House).units)
+                {
+                    unit.transform.parent = go.transform;
+                    unit.objectHouse = obj as House;
+                }
+                (obj as House).units.AddRange((target as House).units);
+            }
+            if (target is ProductionBuilding && (target as ProductionBuilding).product != null)
+            {
+                (obj as ProductionBuilding).product = (target as ProductionBuilding).product;
+                (obj as ProductionBuilding).product.transform.parent = go.transform;
+            }
             wqLocalSingletonBehaviour<ObjectsManager>.I.objectsList.Add(obj);
             obj.Init(type);
             if (obj is ProductionBuilding)

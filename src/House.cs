@@ -17,7 +17,7 @@ namespace TimeManagerEngine
         public override void Init(ObjectType objType)
         {
             base.Init(objType);
-            Player.I.ResourcesHave[workerType] += units.Count;
+            Player.I.ResourcesHave[workerType] += units.Count(u => u.IsFree);
         }
 
         public override bool DeInit(bool destroy = false, float destroyDelay = 0)

@@ -181,6 +181,19 @@ public class OrderFlowTests : LevelTest
     }
 
     [Fact]
+    public void HouseUpgradedByItsOwnWorkerKeepsItsWorkersCounted()
+    {
+        Start(s => s.root.GetComponentInChildren<ObjectsManager>().prefabs.Add(s.MapObject<House>("House02", ObjectType.Obj_House02, null, s.prefabs)));
+        Player.I.AddResources(new ResourcesAmount { wood = 100, stone = 100 });
+        Click(level.house);
+        RunUntil(() => !level.house, 30f);
+        Run(1f);
+
+        Assert.Equal(level.workers, ObjectsManager.I.objectsList.OfType<House>().Single().units);
+        Assert.Equal(Object.FindObjectsOfType<Unit>().Count(u => u.IsFree), Player.I.ResourcesHave.worker);
+    }
+
+    [Fact]
     public void WaterLilyTakesItsAnimationFromTheLibrary()
     {
         Obstacle lily = null;
