@@ -100,6 +100,7 @@ public class LevelScene
         tasksPanel.tasks = new[] { 0, 1 }.Select(i => Add<tk2dTextMesh>("text", Child("task" + i, tasksPanel.gameObject, Vector3.zero))).ToArray();
         tasksPanel.tasksIcons = tasksPanel.tasks.Select(t => (tk2dBaseSprite)Add<tk2dSprite>("icon", t.transform.parent.gameObject)).ToArray();
         tasksPanel.tasksEndEffect = tasksPanel.tasks.Select(t => Add<ParticleSystem>("effect", t.transform.parent.gameObject)).ToArray();
+        tasksPanel.tasksEndEffect.ToList().ForEach(e => e.loop = true);
 
         boostButton = Add<UIBoostItem>("BoostButton", root);
         boostButton.boostType = BoostsManager.BoostType.WorkSpeed;
@@ -107,6 +108,7 @@ public class LevelScene
         boostButton.sprite_background = Add<tk2dSprite>("background", boostButton.gameObject);
         boostButton.sprite_active = Add<tk2dSprite>("active", boostButton.gameObject);
         boostButton.sprite_coolDownLine = Add<tk2dSprite>("coolDownLine", boostButton.gameObject);
+        boostButton.sprite_coolDownLine.gameObject.SetActive(false);
         boostButton.workTimeProgressBar = Add<tk2dUIProgressBar>("workTime", boostButton.gameObject);
         tk2dUIItem boostItem = boostButton.gameObject.AddComponent<tk2dUIItem>();
         boostItem.sendMessageTarget = boostButton.gameObject;
@@ -161,6 +163,7 @@ public class LevelScene
         worker.axe = Child("axe", worker.gameObject, Vector3.zero);
         worker.bag = Child("bag", worker.gameObject, Vector3.zero);
         worker.kirka = Child("kirka", worker.gameObject, Vector3.zero);
+        worker.kirka.SetActive(false);
         worker.pickEffectTransform = worker.pick.transform;
         worker.hummerEffectTransform = worker.hammer.transform;
         worker.axeEffectTransform = worker.axe.transform;
