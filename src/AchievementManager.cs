@@ -188,7 +188,7 @@ namespace TimeManagerEngine
         }
 
         bool CheckThreeStars(int startLevelNum, int endLevelNum){
-            // The end index is excluded, e.g. CheckThreeStars(14, 25) checks levels 14 to 24.
+            // The end index is excluded, e.g. CheckThreeStars(13, 25) checks indices 13 to 24.
             for (n = startLevelNum; n < endLevelNum; n++)
             {
                 if (Player.I.levelStars[n]<3){
@@ -209,24 +209,22 @@ namespace TimeManagerEngine
         //  Trofei expert
         //--------------------------------------
         public void Handleevent_SaveLevelStars(){
-            // The first range starts at 0 while the others start one past the previous end, so
-            // indices 13, 25, 36 and 49 are never checked.
             if (Player.I.CurrentLevel >= 0 && Player.I.CurrentLevel <= 13 && CheckThreeStars(0, 13))
             {
                 EarnAchievement(AchievementType.Expert01);
             }
-            if (Player.I.CurrentLevel > 13 && Player.I.CurrentLevel <= 25 && CheckThreeStars(14, 25)){
+            if (Player.I.CurrentLevel > 13 && Player.I.CurrentLevel <= 25 && CheckThreeStars(13, 25)){
                 EarnAchievement(AchievementType.Expert02);
             }
-            if (Player.I.CurrentLevel > 25 && Player.I.CurrentLevel <= 36 && CheckThreeStars(26, 36))
+            if (Player.I.CurrentLevel > 25 && Player.I.CurrentLevel <= 36 && CheckThreeStars(25, 36))
             {
                 EarnAchievement(AchievementType.Expert03);
             }
-			if (Player.I.CurrentLevel > 36 && Player.I.CurrentLevel <= 49 && CheckThreeStars(37,49))
+			if (Player.I.CurrentLevel > 36 && Player.I.CurrentLevel <= 49 && CheckThreeStars(36,49))
             {
                 EarnAchievement(AchievementType.Expert04);
             }
-            if (Player.I.CurrentLevel > 49 && Player.I.CurrentLevel <= 59 && CheckThreeStars(50,59))
+            if (Player.I.CurrentLevel > 49 && Player.I.CurrentLevel <= 59 && CheckThreeStars(49,59))
             {
                 EarnAchievement(AchievementType.ExpertSE);
             }

@@ -62,9 +62,11 @@ public class TrophyTests : LevelTest
     }
 
     [Theory]
-    [InlineData(1, 0, 12, AchievementType.Expert01)]
-    [InlineData(15, 14, 24, AchievementType.Expert02)]
-    public void ThreeStarsOnEveryLevelOfTheLandEarnItsExpertTrophyAtTheLevelEnd(int levelNumber, int from, int to, AchievementType trophy)
+    [InlineData(1, 0, 12, AchievementType.Expert01, 1)]
+    [InlineData(15, 13, 24, AchievementType.Expert02, 1)]
+    // Level 14, the land's first, is left without stars.
+    [InlineData(15, 14, 24, AchievementType.Expert02, 0)]
+    public void ThreeStarsOnEveryLevelOfTheLandEarnItsExpertTrophyAtTheLevelEnd(int levelNumber, int from, int to, AchievementType trophy, int earned)
     {
         Start(s =>
         {
@@ -82,7 +84,7 @@ public class TrophyTests : LevelTest
         RunUntil(() => !TimerPanel.I._levelstart);
 
         Assert.Equal(3, Player.I.levelStars[levelNumber - 1]);
-        Assert.Equal(1, Player.I.achievements[(int)trophy]);
+        Assert.Equal(earned, Player.I.achievements[(int)trophy]);
     }
 
     [Fact]
