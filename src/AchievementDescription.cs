@@ -28,15 +28,14 @@ namespace TimeManagerEngine
 			titleLabel.Commit();
 			bodyLabel.text = LocalizationManager.GetLocalizedString(strBody);
 
-            // Replaces the "(0" placeholder in the text with the collected amount; a thousands
-            // comma after the first digit is added only when the localized text already uses
-            // commas, which fits four-digit values.
+            // Replaces the "(0" placeholder in the text with the collected amount; thousands
+            // commas are added only when the localized text already uses commas.
             if (targetObj.type == AchievementType.TakeResource1000)
             {
                 string str = Player.I.AmountResourcesСollected.ToString();
                 if(str.Length > 3 && bodyLabel.text.Contains(","))
                 {
-                    str = str.Insert(1, ",");
+                    str = Player.I.AmountResourcesСollected.ToString("#,0", System.Globalization.CultureInfo.InvariantCulture);
                 }
                 bodyLabel.text = bodyLabel.text.Replace("(0", "(" + str);
             }

@@ -82,17 +82,15 @@ public class AudioManager : wqGlobalSingletonBehaviour<AudioManager> {
 			return;
 		}
 
+		if (!cachedAudioClipEntities.ContainsKey(soundId)) return;
 		// Get free source:
 		if (freeSoundSources.Count == 0) {
 			// The pool only grows: a new source is made when every existing one is still busy.
 			freeSoundSources.Add(CreateNewAudioSource());
 		}
 		AudioSource targetSource = freeSoundSources[0];
-		// The source leaves the pool before the id check below, so an unknown id loses that source
-		// for good.
 		freeSoundSources.Remove(targetSource);
 	    
-			if (!cachedAudioClipEntities.ContainsKey(soundId)) return;
 			targetSource.clip = cachedAudioClipEntities[soundId].TargetAudioClip;
 			targetSource.volume = cachedAudioClipEntities[soundId].Volume * (Player.Instance.SoundVolume / 100f);
 			targetSource.Play();

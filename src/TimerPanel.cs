@@ -130,6 +130,26 @@ namespace TimeManagerEngine
                     Debug.Log("===>timer start 12 ");
                     levelTime += curDTime;
 
+                    // A zero threshold is replaced by 100 seconds before the star, alert and hide
+                    // checks and progress division, which would otherwise divide by zero in segment 0.
+                    if (TaskManager.Instance.endCodtitionAmount03 == 0)
+                    {
+                        Debug.Log("===>timer start kostil1 ");
+                        TaskManager.Instance.endCodtitionAmount03 = 100;
+                    }
+
+                    if (TaskManager.Instance.endCodtitionAmount02 == 0)
+                    {
+                        Debug.Log("===>timer start kostil2 ");
+                        TaskManager.Instance.endCodtitionAmount02 = 100;
+                    }
+
+                    if (TaskManager.Instance.endCodtitionAmount01 == 0)
+                    {
+                        Debug.Log("===>timer start kostil3 ");
+                        TaskManager.Instance.endCodtitionAmount01 = 100;
+                    }
+
                     // else-if chain: at most one star animation starts per step, in threshold
                     // order 03, 02, 01.
                     if (isNeedAnimating[0] && offLevelTimeToAnim > TaskManager.Instance.endCodtitionAmount03 - levelTime)
@@ -170,26 +190,6 @@ namespace TimeManagerEngine
                         Debug.Log("===>timer start audio 3 ");
                         isNeedAlert[2] = false;
                         AudioManager.I.PlaySound(AudioClipId.sound_clocking);
-                    }
-
-                    // A zero threshold is replaced by 100 seconds before the hide checks and
-                    // progress division, which would otherwise divide by zero in segment 0.
-                    if (TaskManager.Instance.endCodtitionAmount03 == 0)
-                    {
-                        Debug.Log("===>timer start kostil1 ");
-                        TaskManager.Instance.endCodtitionAmount03 = 100;
-                    }
-
-                    if (TaskManager.Instance.endCodtitionAmount02 == 0)
-                    {
-                        Debug.Log("===>timer start kostil2 ");
-                        TaskManager.Instance.endCodtitionAmount02 = 100;
-                    }
-
-                    if (TaskManager.Instance.endCodtitionAmount01 == 0)
-                    {
-                        Debug.Log("===>timer start kostil3 ");
-                        TaskManager.Instance.endCodtitionAmount01 = 100;
                     }
 
                     // Stars are only taken while _levelstart is set; at most one is removed per
