@@ -32,10 +32,10 @@ namespace TimeManagerEngine
             // commas are added only when the localized text already uses commas.
             if (targetObj.type == AchievementType.TakeResource1000)
             {
-                string str = Player.I.AmountResourcesСollected.ToString();
+                string str = Player.I.AmountResourcesCollected.ToString();
                 if(str.Length > 3 && bodyLabel.text.Contains(","))
                 {
-                    str = Player.I.AmountResourcesСollected.ToString("#,0", System.Globalization.CultureInfo.InvariantCulture);
+                    str = Player.I.AmountResourcesCollected.ToString("#,0", System.Globalization.CultureInfo.InvariantCulture);
                 }
                 bodyLabel.text = bodyLabel.text.Replace("(0", "(" + str);
             }

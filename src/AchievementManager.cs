@@ -114,8 +114,8 @@ namespace TimeManagerEngine
             if(wqLocalSingletonBehaviour<TimerPanel>.I._levelstart){
                 // Counts only while the level timer is running, and adds all four resource kinds
                 // together.
-                Player.I.AmountResourcesСollected = Player.I.AmountResourcesСollected + obj.food + obj.gem + obj.stone + obj.wood;
-                if (Player.I.AmountResourcesСollected >= 1000){
+                Player.I.AmountResourcesCollected = Player.I.AmountResourcesCollected + obj.food + obj.gem + obj.stone + obj.wood;
+                if (Player.I.AmountResourcesCollected >= 1000){
                     EarnAchievement(AchievementType.TakeResource1000);
                 }
             }

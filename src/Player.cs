@@ -29,7 +29,7 @@ namespace TimeManagerEngine
 
         public int BridgeRestore;
 
-        public int AmountResourcesСollected;
+        public int AmountResourcesCollected;
 
         public int WorkerFullCount { get { return FindObjectsOfType<Worker>().Length; } }
 
@@ -62,7 +62,7 @@ namespace TimeManagerEngine
             GremlinFullCount = PlayerPrefs.GetInt("GremlinFullCount", 0);
             ChestProductOpen = PlayerPrefs.GetInt("ChestProductOpen", 0);
             BridgeRestore = PlayerPrefs.GetInt("BridgeRestore", 0);
-            AmountResourcesСollected = PlayerPrefs.GetInt("AmountResourcesCollected", 0);
+            AmountResourcesCollected = PlayerPrefs.GetInt("AmountResourcesCollected", 0);
             musicVolume = PlayerPrefs.GetInt("MusicVolume", 100);
             SoundVolume = PlayerPrefs.GetInt("SoundVolume", 100);
         }
@@ -74,7 +74,7 @@ namespace TimeManagerEngine
             PlayerPrefs.SetInt("GremlinFullCount", GremlinFullCount);
             PlayerPrefs.SetInt("ChestProductOpen", ChestProductOpen);
             PlayerPrefs.SetInt("BridgeRestore", BridgeRestore);
-            PlayerPrefs.SetInt("AmountResourcesCollected", AmountResourcesСollected);
+            PlayerPrefs.SetInt("AmountResourcesCollected", AmountResourcesCollected);
             PlayerPrefs.SetInt("MusicVolume", musicVolume);
             PlayerPrefs.SetInt("SoundVolume", SoundVolume);
             PlayerPrefs.Save();

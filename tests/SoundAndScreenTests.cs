@@ -100,7 +100,7 @@ public class SoundAndScreenTests : LevelTest
             ok.SendMessageOnClickMethodName = "OnButtonOk_Clicked";
         });
         Player.I.achievements[(int)AchievementType.Builder] = 1;
-        Player.I.AmountResourcesСollected = 1234;
+        Player.I.AmountResourcesCollected = 1234;
         AchievementDescription description = AchievementDescription.I;
         description.panel.SetActive(true);
 

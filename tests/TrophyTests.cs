@@ -92,17 +92,17 @@ public class TrophyTests : LevelTest
     {
         Obstacle wood2 = null;
         Start(s => wood2 = s.MapObject<Obstacle>("Wood2", ObjectType.Obst_Wood01, s.points[1], s.root));
-        Player.I.AmountResourcesСollected = 996;
+        Player.I.AmountResourcesCollected = 996;
 
         level.timerPanel._levelstart = false;
         Click(level.wood);
         RunUntil(() => !level.wood);
-        Assert.Equal(996, Player.I.AmountResourcesСollected);
+        Assert.Equal(996, Player.I.AmountResourcesCollected);
 
         level.timerPanel._levelstart = true;
         Click(wood2);
         RunUntil(() => !wood2);
-        Assert.Equal(1001, Player.I.AmountResourcesСollected);
+        Assert.Equal(1001, Player.I.AmountResourcesCollected);
         Assert.Equal(1, Player.I.achievements[(int)AchievementType.TakeResource1000]);
     }
 }
