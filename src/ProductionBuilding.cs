@@ -74,13 +74,13 @@ namespace TimeManagerEngine
             return base.DeInit(destroy, destroyDelay);
         }
 
-        private void Main()
+        private void UpdateHumoristIcon()
         {
             if (m_HumoristIcon)
             {
                 // The humorist icon is hidden while an upgrade is the available action, and also
                 // when no humorist house exists or is being built.
-                ActionType action = wqLocalSingletonBehaviour<TimeManagerEngine.GameLogicManager>.I.GetAvailableAction(this, true);
+                ActionType action = wqLocalSingletonBehaviour<GameLogicManager>.I.GetAvailableAction(this, true);
                 m_HumoristIcon.SetActive(action != ActionType.Act_Obj_Upgrade && HumoristExists());
             }
         }
@@ -88,7 +88,7 @@ namespace TimeManagerEngine
         protected override void Update()
         {
             base.Update();
-            Main();
+            UpdateHumoristIcon();
             // Polled every frame; the isProductionAnimationPlaying flag set at the start of
             // playAnim keeps this from starting a second coroutine.
             if (ShouldProduce()) StartCoroutine(playAnim());
