@@ -45,7 +45,7 @@ namespace TimeManagerEngine {
             if (target.IsHall) { newAction.reward = new ResourcesAmount(); }
             newAction.target = target;
             newAction.action = actType;
-            newAction.gui_checkmark = (GameObject)Instantiate(prefab_checkmark);
+            newAction.gui_checkmark = Instantiate(prefab_checkmark);
             newAction.gui_checkmark.transform.parent = target.transform;
             if (target.IsGremlin) {
                 newAction.gui_checkmark.transform.localPosition = (new Vector3(0, 14.1f, -23.8f));
@@ -116,7 +116,7 @@ namespace TimeManagerEngine {
                         // progress circle, which is then parented to the checkmark.
                         if (actionsInProgress.FirstOrDefault(a => a == curAction) == null) {
                             actionsInProgress.Add(curAction);
-                            curAction.gui_circle = (GameObject)Instantiate(prefab_circle);
+                            curAction.gui_circle = Instantiate(prefab_circle);
                             curAction.gui_circle.transform.parent = curAction.target.transform;
                             curAction.gui_circle.transform.localPosition = new Vector3(0, 0, -0.5f);
                             curAction.gui_circle.transform.parent = curAction.gui_checkmark.transform;

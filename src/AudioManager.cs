@@ -236,7 +236,7 @@ public class AudioManager : wqGlobalSingletonBehaviour<AudioManager> {
 			float cachedVolume = currentPlayingMusicClip.Volume * (Player.Instance.MusicVolume / 100f);
 			// Goes from 0 to the full volume over FADE_TIME_SECONDS, so MoveTowards slides the
 			// volume from full down to zero.
-			float delta = (float)elapsedTime / (float)FADE_TIME_SECONDS * cachedVolume;
+			float delta = elapsedTime / FADE_TIME_SECONDS * cachedVolume;
 			
 			// The volume is read each frame, so a settings change during the fade takes effect at
 			// once.
@@ -255,7 +255,7 @@ public class AudioManager : wqGlobalSingletonBehaviour<AudioManager> {
 		float cachedVolume = musicSource.volume;
 		while (elapsedTime <= FADE_TIME_SECONDS) {
             float targetVolume = currentPlayingMusicClip.Volume * (Player.Instance.MusicVolume / 100f);
-			float delta = (float)elapsedTime / (float)FADE_TIME_SECONDS * Mathf.Abs(cachedVolume - targetVolume);
+			float delta = elapsedTime / FADE_TIME_SECONDS * Mathf.Abs(cachedVolume - targetVolume);
 			
 			musicSource.volume = Mathf.MoveTowards(cachedVolume, targetVolume, delta);
 			elapsedTime += Time.deltaTime;
@@ -263,7 +263,7 @@ public class AudioManager : wqGlobalSingletonBehaviour<AudioManager> {
 		}
 		
 		// Set guaranteed volume:
-	    musicSource.volume = currentPlayingMusicClip.Volume * (Player.Instance.MusicVolume / 100f); ;
+	    musicSource.volume = currentPlayingMusicClip.Volume * (Player.Instance.MusicVolume / 100f);
 	}
 	
 	public void PlayPackMusic(){

@@ -127,7 +127,7 @@ namespace TimeManagerEngine
         public void SetNextState()
         {
             // No upper bound is checked. Advancing past stage4 produces a sprite name for stage 5.
-            SetState(((QuestObject.State)(int)state + 1));
+            SetState(state + 1);
         }
 
         private string GetSpriteName(ObjectType objType, State state)
