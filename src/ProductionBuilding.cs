@@ -202,11 +202,9 @@ namespace TimeManagerEngine
             return (ObjectType)Enum.Parse(typeof(ObjectType), product_type.ToString());
         }
 
-        protected virtual void OnItemFlyFinish(ObjectType type)
+        protected virtual void OnItemFlyFinish(ObjectType producedObjectType)
         {
             if (destroyed) return;
-
-            ObjectType producedObjectType = type;
 
             GameObject ObjectToInstantiate = wqLocalSingletonBehaviour<ObjectsManager>.I.GetPrefab(producedObjectType);
 

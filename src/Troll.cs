@@ -79,7 +79,7 @@ namespace TimeManagerEngine
         IEnumerator DeathEffect(float delay)
         {
             yield return new WaitForSeconds(delay);
-            EffectBase eff = wqLocalSingletonBehaviour<EffectManager>.I.CreateEffect(EffectType.kEffect_BuildingEnd, transform.position, null, true);
+            wqLocalSingletonBehaviour<EffectManager>.I.CreateEffect(EffectType.kEffect_BuildingEnd, transform.position, null, true);
             render.enabled = false;
         }
 

@@ -23,8 +23,8 @@ namespace TimeManagerEngine
 
             // Checked only once at Start; a building that gains the upgrade action later does not
             // show the marker.
-            ActionType ActionType = GameLogicManager.I.GetAvailableAction(this.curBuilding, true);
-            if (ActionType != ActionType.Act_Obj_Upgrade)
+            ActionType action = GameLogicManager.I.GetAvailableAction(this.curBuilding, true);
+            if (action != ActionType.Act_Obj_Upgrade)
             {
 				this.upgradeableIcon.gameObject.SetActive(false);
 			}
