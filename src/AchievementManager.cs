@@ -83,15 +83,15 @@ namespace TimeManagerEngine
         }
 
 		void CheckAllTrophieEarned(){
-            // Index 14 holds the all-trophies award; it is given once 14 slots, itself excluded
+            // The AllTrophies award is given once 14 slots, itself excluded
             // because it is still unset, reach 1.
-            if (Player.I.achievements[14] < 1) {
+            if (Player.I.achievements[(int)AchievementType.AllTrophies] < 1) {
             	counter2 = 0;
             	for (j = 0; j < Player.I.achievements.Length; j++){
                     if (Player.I.achievements[j] >= 1) counter2++;
                 }
                 if (counter2 >= 14){
-	                Player.I.achievements[14] = 1;
+	                Player.I.achievements[(int)AchievementType.AllTrophies] = 1;
 	                showList.Add(AchievementType.AllTrophies);
 	                earnedList.Add(AchievementType.AllTrophies);
             	}

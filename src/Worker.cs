@@ -60,7 +60,7 @@ namespace TimeManagerEngine
                 // bag icon shows only the lowest-indexed resource when a reward holds several
                 // kinds. The slot index is cast to ResourceType and its lowercased name is used as
                 // the sprite name.
-                for (int i = 0; i <= 3; i++)
+                for (int i = 0; i <= (int)ResourceType.Res_Gem; i++)
                 {
                     if (amount [i] != 0)
                     {
