@@ -83,8 +83,8 @@ namespace TimeManagerEngine
         }
 
 		void CheckAllTrophieEarned(){
-            // The AllTrophies award is given once 14 slots, itself excluded
-            // because it is still unset, reach 1.
+            // The AllTrophies award is given once 14 slots, itself excluded because it is still
+            // unset, reach 1.
             if (Player.I.achievements[(int)AchievementType.AllTrophies] < 1) {
             	counter2 = 0;
             	for (j = 0; j < Player.I.achievements.Length; j++){

@@ -130,8 +130,9 @@ namespace TimeManagerEngine
                     Debug.Log("===>timer start 12 ");
                     levelTime += curDTime;
 
-                    // A zero threshold is replaced by 100 seconds before the star, alert and hide
-                    // checks and progress division, which would otherwise divide by zero in segment 0.
+                    // A zero threshold is replaced by 100 seconds before the star, alert and
+                    // hide checks and progress division, which would otherwise divide by zero in
+                    // segment 0.
                     if (TaskManager.Instance.endCodtitionAmount03 == 0)
                     {
                         Debug.Log("===>timer start kostil1 ");
